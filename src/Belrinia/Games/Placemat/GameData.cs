@@ -17,7 +17,10 @@ namespace Placemat {
         protected jQueryObject SideB;
 
         [AlternateSignature]
-        public extern void Distribute();
+        public void Distribute()
+        {
+            Distribute(null);
+        }
 
         public void RestoreData()
         {

@@ -3,6 +3,7 @@ using System;
 using System.Html;
 using BelriniaCommon;
 using ZendeNex;
+using Uri = ZendeNex.Uri;
 
 namespace Placemat
 {

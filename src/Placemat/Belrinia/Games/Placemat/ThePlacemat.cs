@@ -206,7 +206,7 @@ div.ThePlacemat h1 {
                     var txt = el.GetValue();
                     el.CSS(new Dictionary(
                         "font-size", 
-                        (int.Parse(el.GetCSS("font-size")) + 1) + "px"));
+                        (int.Parse(el.GetCSS("font-size").Split('.', 'p')[0]) + 1) + "px"));
                     if (string.IsNullOrEmpty(txt))
                     {
                         Window.ClearInterval(tmr);
