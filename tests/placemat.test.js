@@ -47,6 +47,15 @@ test('stars re-distribute the sides by level', async () => {
     assert.deepStrictEqual(await sides(page), [items.slice(0, 2), []]);
 });
 
+test('the timer saves both sides and a reload restores them', async () => {
+    const page = await open();
+    await star(page, 2, 5);
+    await star(page, 3, 1);
+    await page.waitForTimeout(1500);
+    await page.reload();
+    assert.deepStrictEqual(await sides(await loaded(page)), [[items[2]], [items[3]]]);
+});
+
 test('make it so gobbles the universal manager and offers my plate by e-mail; do another', async () => {
     const page = await open();
     await star(page, 0, 5);

@@ -42,6 +42,12 @@ namespace Placemat {
         }
         public void StoreData()
         {
+            Data.sideA = BelriniaList.ListFromDom(TinyMce.MceElements("li", SideAId));
+            Data.sideB = BelriniaList.ListFromDom(TinyMce.MceElements("li", SideBId));
+            if (FbApi.IsConnected)
+                Storage.SetLocal(FbApi.Id, Data);
+            else
+                Storage.SetSession(PlacematKey, Data);
         }
 
         public void Distribute(BelriniaStar star)

@@ -129,6 +129,7 @@ div.ThePlacemat h1 {
                 BelriniaStar.OnClickStar = Distribute;
             })
             .AddFn(Distribute)
+            .AddFn(RestoreData)
             .Commit();
         }
 
