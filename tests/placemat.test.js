@@ -70,7 +70,8 @@ test('make it so gobbles the universal manager and offers my plate by e-mail; do
     assert.ok(mail.includes(items[0]) && !mail.includes(items[1]));
     pinged(page, 'DoPlacemat');
     await page.click('text=do another');
-    await page.locator('text=make it so').waitFor();
+    await page.frameLocator('#SideBTx_ifr').locator('li').waitFor();
+    assert.strictEqual(await page.innerText('button.MakeItSo'), 'make it so');
     assert.deepStrictEqual(await sides(page), [[items[0]], [items[1]]]);
 });
 
