@@ -74,11 +74,11 @@ span.BelriniaStar { cursor: pointer; color: goldenrod; }
     {
         Script.Literal("jQuery.get({0}, {1}, 'text')", "/files/belrinia/lists/" + listName + ".json", (Action<object>)delegate(object json)
         {
-            var lis = jQuery
+            var view = jQuery
                 .Select("#" + viewId)
                 .Html(BelriniaList.ConvertToHtml(JsonSerializer.Deserialize<BelriniaListViewData>((string)json, Storage.Json).list));
             if (Views[viewId].Stars)
-                jQuery.Select("li", lis).Each((i, li) => new BelriniaStar(jQuery.FromElement(li)));
+                jQuery.Select("li", view).Each((i, li) => new BelriniaStar(jQuery.FromElement(li)));
             aw.Done();
         });
     }
