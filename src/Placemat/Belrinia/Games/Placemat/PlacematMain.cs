@@ -46,7 +46,7 @@ namespace Placemat
         }
         public static string PopId
         {
-            get { return (string)Uri.QueryData["popid"]; }
+            get { return Uri.QueryData["popid"]; }
         }
 
         static PlacematMain()

@@ -88,7 +88,7 @@ div.ThePlacemat h1 {
             Snsb.Ping(PlacematPingItems.ViewPlacemat);
             MyCss.AddStyleOnce(typeof(ThePlacemat).FullName, Css);
             Element = el;
-            EdOptions = (Dictionary)(Dictionary<string, object>)TinyMce.ListEdit;
+            EdOptions = TinyMce.ListEdit;
             EdOptions["content_css"] = "/files/belrinia/css/placemat.tinymce.css";
             EdOptions["setup"] = (Action<object>)delegate(object ed)
             {
