@@ -59,7 +59,7 @@ namespace Placemat
             new Await()
             .AddAw(BelriniaCommon.NsbSite.ReadyAw)
             .AddAw(BrowserUser.WaitSessionLockAw)
-            .AddDx(delegate(Await e)
+            .AddDx(delegate(Await aw)
             {
                 GameCommon.Init();
                 MyCss.AddStyleOnce(typeof(PlacematMain).FullName, Css);

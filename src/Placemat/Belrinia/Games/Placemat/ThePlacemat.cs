@@ -121,7 +121,7 @@ div.ThePlacemat h1 {
             .AddAw(BelriniaListView.RetrieveListAw, "NewPlacematList", "MainList")
             .AddAw(TinyMce.InitAw, "#" + SideAId, EdOptions)
             .AddAw(TinyMce.InitAw, "#" + SideBId, EdOptions)
-            .AddDx(delegate(Await e)
+            .AddDx(delegate(Await aw)
             {
                 jQuery.Select("div.ThePlacemat").CSS("visibility", "visible");
                 Project.Config.AllLoaded = true;
@@ -154,13 +154,13 @@ div.ThePlacemat h1 {
             TinyMce.Remove("#" + SideBId);
             SideB.Value(txt);
             new Await()
-            .AddDx(delegate(Await aa)
+            .AddDx(delegate(Await aw)
             {
                 jQuery.Select("td.SideB div.Side", Element).AddClass("Gobble");
             })
             .AddAw(GobbleAw, SideB)
             .AddAw(ClosedBookAw, SideB)
-            .AddDx(delegate(Await ab)
+            .AddDx(delegate(Await aw)
             {
                 jQuery.Select("button.MakeItSo", Element)
                     .Html("do another")
@@ -170,7 +170,7 @@ div.ThePlacemat h1 {
                 jQuery.Select("td.SideB div.Side", Element).AddClass("Done");
             })
             .Sleep(1200)
-            .AddDx(delegate(Await x)
+            .AddDx(delegate(Await aw)
             {
                 new BelriniaGear(data).EmailOnly();
             })
@@ -186,7 +186,7 @@ div.ThePlacemat h1 {
             jQuery.Select("td.SideB div.Side", Element).RemoveClass("Done Gobble");
             new Await()
             .AddAw(TinyMce.InitAw, "#" + SideBId, EdOptions)
-            .AddDx(delegate(Await i)
+            .AddDx(delegate(Await aw)
             {
                 Distribute();
                 jQuery.Select("button.MakeItSo", Element)
